@@ -1,0 +1,14 @@
+namespace ClassRotator
+{
+    public partial class RotatorCompass
+    {
+        /// <summary>
+        /// Raised with "D" for search pointer, "O" for offset pointer.
+        /// </summary>
+        public event TargetPointer1Hit TargetEvent1;
+
+        public event TargetPointer2Hit TargetEvent2;
+
+        public event TargetHit TargetEvent3;
+    }
+}
