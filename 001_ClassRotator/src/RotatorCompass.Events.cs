@@ -1,5 +1,11 @@
 namespace ClassRotator
 {
+    public delegate void TargetPointer1Hit(float angle, string pointer);
+
+    public delegate void TargetPointer2Hit(float angle, string pointer);
+
+    public delegate void TargetHit(float angle, string pointer);
+
     public partial class RotatorCompass
     {
         /// <summary>
