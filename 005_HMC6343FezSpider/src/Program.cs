@@ -618,8 +618,8 @@ namespace HMC6343FezSpider
             }
             else if (sendbstringinary)
             {
-                // Cast from float to short to binary is  no good.  6352.pdf says just
-                // take the binary data as read.  If wrong, bad data.   06/07/12
+                // Same binary form as the other readings: each value cast to short, through toBinaryString8.
+                S_portSendString("\a" + toBinaryString8((short)realHeading) + "\a" + toBinaryString8((short)realPitch) + "\a" + toBinaryString8((short)realRoll) + "~");
             }
         }
         #region   Read Methods
@@ -885,6 +885,8 @@ namespace HMC6343FezSpider
             DEV_LSB();
             VAR_MSB();
             VAR_LSB();
+            XOFFSET_MSB();
+            XOFFSET_LSB();
             YOFFSET_MSB();
 
             YOFFSET_LSB();
