@@ -31,7 +31,7 @@ namespace Tests
         [Theory]
         [InlineData(new[] { "1" }, "\r\nDisplay Raw \a360\a-10\a10~")]
         [InlineData(new[] { "2", "9" }, "\r\nDisplay Rounded " + Rounded)]
-        [InlineData(new[] { "3" }, "\r\nDisplay Binary \a011,1000\0\a111,0110\0\a000,1010\0~")]
+        [InlineData(new[] { "3" }, "\r\nDisplay Binary \a0110,1000\a1111,0110\a0000,1010~")]
         public void HeadingPitchRollAreSignedTenthsInTheChosenFormat(string[] formats, string expected)
         {
             using (ProgramSession session = Run(new[] { Heading }.Concat(formats.Select(f => "\ac14\a" + f + "\a")).Concat(new[] { "\ac12!\a" }).ToArray()))
@@ -46,7 +46,7 @@ namespace Tests
         {
             using (ProgramSession session = Run(Heading, "\ac28\atrue\a", "\ac29\a10:11:12\a", "\ac14\a2\a", "\ac12!\a"))
             {
-                Assert.Matches("^\r\nDisplay Rounded \a@\\*\\* PC Time: 10:11:12Machine Time: \\d+~\a@Heading MSB 14 LSB 16  360~\a@X-Pitch MSB 255 LSB 156  -10~\a@Y-Roll MSB 0 LSB 100  10~" + Rounded + "$", session.Output);
+                Assert.Matches("^\r\nDisplay Rounded \a@\\*\\* PC Time: 10:11:12Machine Time: \\d+:\\d+:\\d+~\a@Heading MSB 14 LSB 16  360~\a@X-Pitch MSB 255 LSB 156  -10~\a@Y-Roll MSB 0 LSB 100  10~" + Rounded + "$", session.Output);
             }
         }
 
@@ -115,8 +115,8 @@ namespace Tests
             {
                 Assert.Equal(new[] { "72", "73", "74", "65", "E1 05", "E1 04" }, Writes(session));
                 Assert.Equal("\r\nSet Orientation Level (X=forward, +Z=up) \r\nSet Orientation Upright Sideways (X=forward, Y=up) \r\nSet Orientation Upright Flat Front (Z=forward, -X=up) "
-                    + "\r\nOPMOD_REG1: 5 000,0101\0\r\nOrientation Level (X=forward, +Z=up) (0x72)\r\nOrientation Upright Flat Front (Z=forward, -X=up) (0x74)"
-                    + "\r\nOPMOD_REG2: 3 000,0011\0\r\nOPMOD_REG1: 17 000,0001\0\r\nOPMODE (OP2 << 8) | (OP1) : 785 000,0001\0", session.Output);
+                    + "\r\nOPMOD_REG1: 5 0000,0101\r\nOrientation Level (X=forward, +Z=up) (0x72)\r\nOrientation Upright Flat Front (Z=forward, -X=up) (0x74)"
+                    + "\r\nOPMOD_REG2: 3 0000,0011\r\nOPMOD_REG1: 17 0001,0001\r\nOPMODE (OP2 << 8) | (OP1) : 785 0001,0001", session.Output);
             }
         }
 
@@ -126,14 +126,14 @@ namespace Tests
             using (ProgramSession session = Run("i2c E10B 00", "i2c E10A B7", "i2c E10F 05", "\ac05!\a"))
             {
                 Assert.Equal(new[] { "00", "02", "04", "05", "07", "06", "0B", "0A", "0D", "0C", "0F", "0E", "11", "10", "13", "12", "15", "14" }.Select(a => "E1 " + a), Writes(session));
-                Assert.Contains("\r\nDeviation is (float) 18.3 (int) 18   0x12 000,0010\0\r\n", session.Output);
-                Assert.Contains("\r\nXOFFSET_MSB: 5   0x5 000,0101\0\r\nXOFFSET_LSB: 0   0x0 000,0000\0\r\nYOFFSET_MSB: ", session.Output);
+                Assert.Contains("\r\nDeviation is (float) 18.3 (int) 18   0x12 0001,0010\r\n", session.Output);
+                Assert.Contains("\r\nXOFFSET_MSB: 5   0x5 0000,0101\r\nXOFFSET_LSB: 0   0x0 0000,0000\r\nYOFFSET_MSB: ", session.Output);
             }
         }
 
         [Theory]
-        [InlineData("\ac04\a0\a183\a", new[] { "F1 0B 00", "F1 0A B7" }, "\r\nSet Compass Deviation Command to: 0\a183  18.3")]
-        [InlineData("\ac25\a1\a2\a", new[] { "F1 0D 01", "F1 0C 02" }, "\r\nSet Compass Declination Command to: 1\a2  25.8")]
+        [InlineData("\ac04\a255\a236\a", new[] { "F1 0B FF", "F1 0A EC" }, "\r\nSet Compass Deviation Command to: 255\a236  -2")]
+        [InlineData("\ac25\a255\a206\a", new[] { "F1 0D FF", "F1 0C CE" }, "\r\nSet Compass Declination Command to: 255\a206  -5")]
         [InlineData("\ac26\a7\a", new[] { "F1 15 00", "F1 14 07" }, "\r\nSet Heading Filter to: 7")]
         [InlineData("\ac27!\a", new[] { "F1 0F 00", "F1 0E 00", "F1 13 00", "F1 10 00", "F1 11 00", "F1 12 00" }, "")]
         public void EEPromSettingsWriteTheirLocations(string frame, string[] writes, string reply)

@@ -593,10 +593,9 @@ namespace HMC6343FezSpider
                 string Min = time.Minutes.ToString();
                 string Sec = time.Seconds.ToString();
 
-                // The parts are joined with no separators and no zero padding. For example,
-                // 1:05:09 becomes "159", so the string cannot be read back into a time
-                // unambiguously.
-                string MCTime = Hour + Min + Sec;
+                // The parts are separated by ':' with no zero padding. For example, 1:05:09
+                // becomes "1:5:9".
+                string MCTime = Hour + ":" + Min + ":" + Sec;
 
                 S_portSendString("\a" + "@** PC Time: " + pctime + "Machine Time: " + MCTime + "~");
 
@@ -1462,8 +1461,7 @@ namespace HMC6343FezSpider
             compass.Execute(writeEEPromTrans, 100);
 
             // The value is echoed in tenths of a degree. For example, MSB 0 and LSB 183 give 18.3.
-            // Because both bytes are unsigned, the echoed value is never negative.
-            float _deco = (((_decMSB << 8) | _decLSB) / 10f);
+            float _deco = ((short)((_decMSB << 8) | _decLSB) / 10f);
 
 
             S_portPrintNewLine("Set Compass Declination Command to: " + message + "  " + _deco.ToString());
@@ -1497,7 +1495,7 @@ namespace HMC6343FezSpider
             Deviation[2] = _devLSB;
             compass.Execute(writeEEPromTrans, 100);
 
-            float _deco = (((_devMSB << 8) | _devLSB) / 10f);
+            float _deco = ((short)((_devMSB << 8) | _devLSB) / 10f);
 
 
             S_portPrintNewLine("Set Compass Deviation Command to: " + message + "  " + _deco.ToString());
@@ -1693,19 +1691,17 @@ namespace HMC6343FezSpider
 
         /// <summary>
         /// Builds a nine-character bit string from the low 8 bits only; higher bits of the short
-        /// are dropped. j is the bit number and i is the character position, running from 7 down to
-        /// 0. At j == 4 the position gets a comma instead of bit 4. The ninth character is never
-        /// written.
+        /// are dropped. j is the bit number and i is the character position, running from 8 down to
+        /// 0. The high nibble comes first, and position 4 holds a comma between the nibbles.
         /// </summary>
         string toBinaryString8(short value)
         {
             char[] returnValue = new char[9];
-            for (int i = 7, j = 0; j < 8; i--, j++)
+            for (int i = 8, j = 0; j < 8; i--, j++)
             {
                 if (j == 4)
                 {
-                    returnValue[i] = ',';
-                    continue;
+                    returnValue[i--] = ',';
                 }
 
                 returnValue[i] = ((value & (1 << j)) != 0) ? '1' : '0';
