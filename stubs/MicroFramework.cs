@@ -107,8 +107,9 @@ namespace Microsoft.SPOT.Hardware
                     }
                     else
                     {
-                        lastWritten = BitConverter.ToString(transaction.Buffer).Replace("-", "");
-                        Console.Error.WriteLine("I2C write 0x" + config.Address.ToString("X2") + ": " + BitConverter.ToString(transaction.Buffer).Replace('-', ' '));
+                        string written = BitConverter.ToString(transaction.Buffer);
+                        lastWritten = written.Replace("-", "");
+                        Console.Error.WriteLine("I2C write 0x" + config.Address.ToString("X2") + ": " + written.Replace('-', ' '));
                     }
                     moved += transaction.Buffer.Length;
                 }
