@@ -55,6 +55,22 @@ namespace Tests
                 Assert.Equal(allowPaint, Shows(bmp, 300, 40, compass.SearchPointerColor));
                 Assert.Equal(allowPaint, Shows(bmp, 250, 40, compass.OffsetSearchPointerColor));
                 Assert.False(Shows(bmp, 75, 40, compass.TargetPointer1Color));
+                Assert.NotNull(compass.BackgroundImage);
+            }
+        }
+
+        [Fact]
+        public void TickAngleReadsBackAsSetSoRewritingItKeepsTheTicksTurned()
+        {
+            RotatorCompass compass = new RotatorCompass { Size = new Size(150, 150), AllowTickDraw = true, CompassTickAngle = 10 };
+            new Form().Controls.Add(compass);
+            compass.CompassTickAngle = compass.CompassTickAngle;
+            using (Bitmap bmp = new Bitmap(150, 150))
+            {
+                compass.DrawToBitmap(bmp, new Rectangle(0, 0, 150, 150));
+                Assert.Equal(10f, compass.CompassTickAngle);
+                Assert.True(Shows(bmp, 35, 50, compass.TickColor));
+                Assert.False(Shows(bmp, 10, 50, compass.TickColor));
             }
         }
 
@@ -67,7 +83,9 @@ namespace Tests
             {
                 compass.SearchPointerAngle = angle;
             }
-            Assert.Equal(new[] { "1 87 D", "2 185 D", "3 265 D" }, hits);
+            compass.TargetPointer1Angle = 2;
+            compass.SearchPointerAngle = 358;
+            Assert.Equal(new[] { "1 87 D", "2 185 D", "3 265 D", "1 358 D" }, hits);
         }
 
         [Fact]
@@ -108,7 +126,9 @@ namespace Tests
             {
                 compass.OffsetSearchPointerAngle = angle;
             }
-            Assert.Equal(new[] { "1 80 O", "2 174 O", "3 264 O" }, hits);
+            compass.OffsetUsed = 95;
+            compass.OffsetSearchPointerAngle = 356;
+            Assert.Equal(new[] { "1 80 O", "2 174 O", "3 264 O", "1 356 O" }, hits);
         }
     }
 }

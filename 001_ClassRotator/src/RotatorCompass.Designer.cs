@@ -10,6 +10,7 @@ namespace ClassRotator
     {
         public RotatorCompass()
         {
+            InitializeComponent();
             SetStyle(ControlStyles.ResizeRedraw, true);
             SetStyle(ControlStyles.DoubleBuffer, true);
             SetStyle(ControlStyles.AllPaintingInWmPaint, true);
@@ -65,6 +66,7 @@ namespace ClassRotator
                                 gp2.AddRectangle(rect);
                                 Pen blackpen = new Pen(Color.Black, 1);
                                 e.Graphics.DrawPath(blackpen, gp2);
+                                blackpen.Dispose();
                                 arcs.AddRectangle(rect);
                                 this.Region = new Region(arcs);
 
@@ -73,8 +75,9 @@ namespace ClassRotator
                                     for (int i = 0; i < 360; i += 45)
                                     {
                                         Matrix rotator = new Matrix();
-                                        rotator.RotateAt(i + compassTickangle, center);
+                                        rotator.RotateAt(i + 360.0f - compassTickangle, center); //correction to standard
                                         g.Transform = rotator;
+                                        rotator.Dispose();
                                         g.DrawLine(tickpen, this.center, this.center, this.center, this.center + this.tickpointerlength);
                                     }
                                     arcpen.Dispose();
@@ -93,6 +96,7 @@ namespace ClassRotator
                             Matrix rotator = new Matrix();
                             rotator.RotateAt(this.searchpointerangle + compassMatrixRotation - this.correction, center);
                             g.Transform = rotator;
+                            rotator.Dispose();
                             pointer.EndCap = LineCap.ArrowAnchor;
                             g.DrawLine(pointer, this.center, this.center - 10, this.center, this.center + this.pointerlength);
                             pointer.Dispose();
@@ -108,6 +112,7 @@ namespace ClassRotator
                             Matrix rotator = new Matrix();
                             rotator.RotateAt(this.offsetsearchpointerangle + compassMatrixRotation - this.offsetcorrection, center);
                             g.Transform = rotator;
+                            rotator.Dispose();
                             Offsetpointer.EndCap = LineCap.ArrowAnchor;
                             g.DrawLine(Offsetpointer, this.center, this.center - 10, this.center, this.center + (this.pointerlength - 10));
                             Offsetpointer.Dispose();
@@ -121,6 +126,7 @@ namespace ClassRotator
                         Matrix rotator = new Matrix();
                         rotator.RotateAt(this.targetpointer1angle + compassMatrixRotation, center);
                         g.Transform = rotator;
+                        rotator.Dispose();
                         g.DrawEllipse(targetpen1, this.center - 2, this.center + (this.pointerlength - 4), 4, 4);
                         g.DrawLine(targetpen1, this.center, this.center, this.center, this.center + this.pointerlength);
                         targetpen1.Dispose();
@@ -132,6 +138,7 @@ namespace ClassRotator
                         Matrix rotator = new Matrix();
                         rotator.RotateAt(this.targetpointer2angle + compassMatrixRotation, center);
                         g.Transform = rotator;
+                        rotator.Dispose();
                         g.DrawEllipse(targetpen2, this.center - 2, this.center + (this.pointerlength - 4), 4, 4);
                         g.DrawLine(targetpen2, this.center, this.center, this.center, this.center + this.pointerlength);
                         targetpen2.Dispose();
@@ -143,12 +150,17 @@ namespace ClassRotator
                         Matrix rotator = new Matrix();
                         rotator.RotateAt(this.targetobjectangle + 45.0f, center);
                         g.Transform = rotator;
+                        rotator.Dispose();
                         g.DrawEllipse(targetpen3, 33, 33, 5, 5);
                         targetpen3.Dispose();
                         t3.Dispose();
                     }
                 }
                 
+            }
+            foreach (Pen pen in new Pen[] { tickpen, targetpen1, targetpen2, targetpen3, arcpen, pointer, Offsetpointer })
+            {
+                pen.Dispose(); //frees the pens of the parts not drawn; a second Dispose does nothing
             }
             
         }
@@ -226,7 +238,7 @@ namespace ClassRotator
 
             set
             {
-                this.compassTickangle = 360.0f - value; //correction to standard
+                this.compassTickangle = value;
                 this.Refresh();
             }
         }
@@ -278,6 +290,7 @@ namespace ClassRotator
                         pa = (int)value;
                         n = (int)(this.targetpointer1angle + this.span);
                         x = (int)(this.targetpointer1angle - this.span);
+                        pa = IntoTurnFrom(pa, x);
 
                         if(pa <= n && pa >= x)
                         {
@@ -299,6 +312,7 @@ namespace ClassRotator
                         pa = (int)value;
                         n = (int)(this.targetpointer2angle + this.span);
                         x = (int)(this.targetpointer2angle - this.span);
+                        pa = IntoTurnFrom(pa, x);
 
                         if (pa <= n && pa >= x)
                         {
@@ -320,6 +334,7 @@ namespace ClassRotator
                         pa = (int)value;
                         n = (int)(this.targetobjectangle + this.span);
                         x = (int)(this.targetobjectangle - this.span);
+                        pa = IntoTurnFrom(pa, x);
                         if (pa <= n && pa >= x)
                         {
                             if (!allowinbetweenevents)
@@ -360,6 +375,7 @@ namespace ClassRotator
                         pa = (int)value;
                         n = (int)(this.targetpointer1angle + this.span - this.offsetused);
                         x = (int)(this.targetpointer1angle - this.span - this.offsetused);
+                        pa = IntoTurnFrom(pa, x);
 
                         if (pa <= n && pa >= x)
                         {
@@ -381,6 +397,7 @@ namespace ClassRotator
                         pa = (int)value;
                         n = (int)(this.targetpointer2angle + this.span - this.offsetused);
                         x = (int)(this.targetpointer2angle - this.span - this.offsetused);
+                        pa = IntoTurnFrom(pa, x);
 
                         if (pa <= n && pa >= x)
                         {
@@ -402,6 +419,7 @@ namespace ClassRotator
                         pa = (int)value;
                         n = (int)(this.targetobjectangle + this.span - this.offsetused);
                         x = (int)(this.targetobjectangle - this.span - this.offsetused);
+                        pa = IntoTurnFrom(pa, x);
                         if (pa <= n && pa >= x)
                         {
                             if (!this.allowinbetweenevents)
@@ -420,6 +438,14 @@ namespace ClassRotator
                 }
                 this.Refresh();
             }
+        }
+
+        /// <summary>
+        /// The angle moved by whole turns into from .. from + 359, so that a span across 0/360 holds it.
+        /// </summary>
+        private static int IntoTurnFrom(int angle, int from)
+        {
+            return from + ((angle - from) % 360 + 360) % 360;
         }
 
         [Category("RotatorCompass")]
