@@ -46,7 +46,8 @@ namespace HMC6343FezSpider
         static Gadgeteer.Interfaces.Serial S_port;
         /// <summary>
         /// Holds one received command, at most 64 bytes. It also serves as the lock object for
-        /// serial receive.
+        /// serial receive and the timer's readings, so that the two never use the compass and
+        /// inBuffer at once.
         /// </summary>
         static byte[] buffer = new byte[bufferMax];
         static int bufferLength = 0;
@@ -157,7 +158,10 @@ namespace HMC6343FezSpider
         {
             if (readdevice)
             {
-                whichMethodtouse();
+                lock (buffer)
+                {
+                    whichMethodtouse();
+                }
             }
 
             if (useDebug) Microsoft.SPOT.Debug.Print("Read Timer Tick");
@@ -1364,7 +1368,7 @@ namespace HMC6343FezSpider
 
         /// <summary>
         /// Sets a new period in milliseconds. Convert.ToInt32 throws if the message is not a
-        /// number.
+        /// number, and the receive handler then drops the command.
         /// </summary>
         void UpdateTimer(string message)
         {
@@ -1381,7 +1385,10 @@ namespace HMC6343FezSpider
             {
                 if (readdevice)
                 {
-                    whichMethodtouse();
+                    lock (buffer)
+                    {
+                        whichMethodtouse();
+                    }
                 }
             },    // thread function 
             null,
@@ -1600,7 +1607,16 @@ namespace HMC6343FezSpider
                         // The whole buffer is decoded, including its zero padding. getCommand
                         // therefore sees the command followed by null characters.
                         _command = new string(Encoding.UTF8.GetChars(buffer));
-                        _nextBytes = getCommand(_command);
+                        try
+                        {
+                            _nextBytes = getCommand(_command);
+                        }
+                        catch (Exception)
+                        {
+                            // A value that is not a number (c02, c04, c25, c26) drops its command,
+                            // and the commands after it still run.
+                            _nextBytes = _command.Length;
+                        }
                         _bufferBytes -= _nextBytes;
                     }
                 }
