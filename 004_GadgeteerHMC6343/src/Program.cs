@@ -30,14 +30,14 @@ namespace GadgeteerHMC6343
             /*                                   Creating a Timer
              * The Timer will be created with 
              * TimerCallback - the function tha it will calll
-             * ,  (object)null  Object that holds the user defined information obj
+             * ,  null  Object that holds the user defined information obj
              *  5000  Hold the interval to fire the first time
              *  1000 holds the recurring interval
              */
 
             // call TimerTick with no argument 5 seconds in and repeat it every one second
 
-            timer = new Timer(new TimerCallback(TimerTick), (object)null, 5000, 1000);
+            timer = new Timer(new TimerCallback(TimerTick), null, 5000, 1000);
             if (useDebug)
             Debug.Print("ProgStarted. The timer will fire in 5 seconds and then fire priodically every 1 second");
 
@@ -49,8 +49,8 @@ namespace GadgeteerHMC6343
             S_port = new Gadgeteer.Interfaces.Serial(Gadgeteer.Socket.GetSocket(11, false,null,null),9600);
             // Reads give up after 50 ms instead of blocking.
             S_port.ReadTimeout = 50; // timeout set to 0.05 seconds
-            // Must stay after the handlers are wired? No: opening here only matters before the
-            // first press, since the handlers write to this port.
+            // Opening here only matters before the first press, since the handlers write to this
+            // port.
             S_port.Open();
         }
         private static void TimerTick(object o)

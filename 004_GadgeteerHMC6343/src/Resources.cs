@@ -44,7 +44,7 @@ namespace GadgeteerHMC6343
 
         internal static Microsoft.SPOT.Font GetFont(FontResources id)
         {
-            return (Microsoft.SPOT.Font)Microsoft.SPOT.ResourceUtility.GetObject(ResourceManager, (Enum)id);
+            return (Microsoft.SPOT.Font)Microsoft.SPOT.ResourceUtility.GetObject(ResourceManager, id);
         }
     }
 }

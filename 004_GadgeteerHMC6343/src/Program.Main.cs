@@ -23,11 +23,11 @@ namespace GadgeteerHMC6343
             // uses the LED.
             Program program = new Program();
             program.InitializeModules();
-            // Run starts the dispatcher that delivers button and timer events; it does not return,
-            // so nothing placed after it runs.
             program.ProgramStarted();
 
             //Run is the main thread that does a lot of work.
+            // Run starts the dispatcher that delivers button and timer events; it does not return,
+            // so nothing placed after it runs.
             program.Run();     
         }
     }
