@@ -58,7 +58,7 @@ namespace ClassRotator
 
                     if (allowtickdraw)
                     {
-                        using (GraphicsPath gp = arcs)
+                        using (arcs)
                         {
                             using (GraphicsPath gp2 = new GraphicsPath())
                             {
@@ -90,8 +90,8 @@ namespace ClassRotator
 
                     if (this.usedefaultsearchPointer)
                     {
-                        using (GraphicsPath gp = sp)
-                        using (Pen pointerpen9 = pointer)
+                        using (sp)
+                        using (pointer)
                         {
                             Matrix rotator = new Matrix();
                             rotator.RotateAt(this.searchpointerangle + compassMatrixRotation - this.correction, center);
@@ -106,8 +106,8 @@ namespace ClassRotator
 
                     if (this.useoffsetsearchPointer)
                     {
-                        using (GraphicsPath gp = osp)
-                        using (Pen Offsetpointer9 = Offsetpointer)
+                        using (osp)
+                        using (Offsetpointer)
                         {
                             Matrix rotator = new Matrix();
                             rotator.RotateAt(this.offsetsearchpointerangle + compassMatrixRotation - this.offsetcorrection, center);
@@ -120,8 +120,8 @@ namespace ClassRotator
                         }
                     }
 
-                    using (GraphicsPath gp = t1)
-                    using (Pen targetpen9 = targetpen1)
+                    using (t1)
+                    using (targetpen1)
                     {
                         Matrix rotator = new Matrix();
                         rotator.RotateAt(this.targetpointer1angle + compassMatrixRotation, center);
@@ -132,8 +132,8 @@ namespace ClassRotator
                         targetpen1.Dispose();
                         t1.Dispose();
                     }
-                    using (GraphicsPath gp = t2)
-                    using (Pen targetpen9 = targetpen2)
+                    using (t2)
+                    using (targetpen2)
                     {
                         Matrix rotator = new Matrix();
                         rotator.RotateAt(this.targetpointer2angle + compassMatrixRotation, center);
@@ -144,8 +144,8 @@ namespace ClassRotator
                         targetpen2.Dispose();
                         t2.Dispose();
                     }
-                    using (GraphicsPath gp = t3)
-                    using (Pen targetpen9 = targetpen3)
+                    using (t3)
+                    using (targetpen3)
                     {
                         Matrix rotator = new Matrix();
                         rotator.RotateAt(this.targetobjectangle + 45.0f, center);
@@ -279,8 +279,8 @@ namespace ClassRotator
             {
                 this.searchpointerangle = value;
                 int pa = 0;
-                int n = 0; //  +
-                int x = 0; //  -
+                int max = 0;
+                int min = 0;
                 
 
                 if (!useoffsetsearchPointer && !usingBothpointers)
@@ -288,15 +288,15 @@ namespace ClassRotator
                     if(this.TargetEvent1 != null)
                     {
                         pa = (int)value;
-                        n = (int)(this.targetpointer1angle + this.span);
-                        x = (int)(this.targetpointer1angle - this.span);
-                        pa = IntoTurnFrom(pa, x);
+                        max = (int)(this.targetpointer1angle + this.span);
+                        min = (int)(this.targetpointer1angle - this.span);
+                        pa = IntoTurnFrom(pa, min);
 
-                        if(pa <= n && pa >= x)
+                        if(pa <= max && pa >= min)
                         {
                             if(!allowinbetweenevents)
                             {
-                                if(pa == n || pa == x)
+                                if(pa == max || pa == min)
                                 {
                                     this.TargetEvent1(searchpointerangle, "D");
                                 }
@@ -310,15 +310,15 @@ namespace ClassRotator
                     if (this.TargetEvent2 != null)
                     {
                         pa = (int)value;
-                        n = (int)(this.targetpointer2angle + this.span);
-                        x = (int)(this.targetpointer2angle - this.span);
-                        pa = IntoTurnFrom(pa, x);
+                        max = (int)(this.targetpointer2angle + this.span);
+                        min = (int)(this.targetpointer2angle - this.span);
+                        pa = IntoTurnFrom(pa, min);
 
-                        if (pa <= n && pa >= x)
+                        if (pa <= max && pa >= min)
                         {
                             if (!allowinbetweenevents)
                             {
-                                if (pa == n || pa == x)
+                                if (pa == max || pa == min)
                                 {
                                     this.TargetEvent2(searchpointerangle, "D");
                                 }
@@ -332,14 +332,14 @@ namespace ClassRotator
                     if (this.TargetEvent3 != null)
                     {
                         pa = (int)value;
-                        n = (int)(this.targetobjectangle + this.span);
-                        x = (int)(this.targetobjectangle - this.span);
-                        pa = IntoTurnFrom(pa, x);
-                        if (pa <= n && pa >= x)
+                        max = (int)(this.targetobjectangle + this.span);
+                        min = (int)(this.targetobjectangle - this.span);
+                        pa = IntoTurnFrom(pa, min);
+                        if (pa <= max && pa >= min)
                         {
                             if (!allowinbetweenevents)
                             {
-                                if (pa == n || pa == x)
+                                if (pa == max || pa == min)
                                 {
                                     this.TargetEvent3(searchpointerangle, "D");
                                 }
@@ -365,23 +365,23 @@ namespace ClassRotator
             {
                 this.offsetsearchpointerangle = value;
                 int pa = 0;
-                int n = 0; //  +
-                int x = 0; //  -
+                int max = 0;
+                int min = 0;
 
                 if(this.useoffsetsearchPointer)
                 {
                     if (this.TargetEvent1 != null)
                     {
                         pa = (int)value;
-                        n = (int)(this.targetpointer1angle + this.span - this.offsetused);
-                        x = (int)(this.targetpointer1angle - this.span - this.offsetused);
-                        pa = IntoTurnFrom(pa, x);
+                        max = (int)(this.targetpointer1angle + this.span - this.offsetused);
+                        min = (int)(this.targetpointer1angle - this.span - this.offsetused);
+                        pa = IntoTurnFrom(pa, min);
 
-                        if (pa <= n && pa >= x)
+                        if (pa <= max && pa >= min)
                         {
                             if (!allowinbetweenevents)
                             {
-                                if (pa == n || pa == x)
+                                if (pa == max || pa == min)
                                 {
                                     this.TargetEvent1(offsetsearchpointerangle, "O");
                                 }
@@ -395,15 +395,15 @@ namespace ClassRotator
                     if (this.TargetEvent2 != null)
                     {
                         pa = (int)value;
-                        n = (int)(this.targetpointer2angle + this.span - this.offsetused);
-                        x = (int)(this.targetpointer2angle - this.span - this.offsetused);
-                        pa = IntoTurnFrom(pa, x);
+                        max = (int)(this.targetpointer2angle + this.span - this.offsetused);
+                        min = (int)(this.targetpointer2angle - this.span - this.offsetused);
+                        pa = IntoTurnFrom(pa, min);
 
-                        if (pa <= n && pa >= x)
+                        if (pa <= max && pa >= min)
                         {
                             if (!this.allowinbetweenevents)
                             {
-                                if (pa == n || pa == x)
+                                if (pa == max || pa == min)
                                 {
                                     this.TargetEvent2(offsetsearchpointerangle, "O");
                                 }
@@ -417,14 +417,14 @@ namespace ClassRotator
                     if (this.TargetEvent3 != null)
                     {
                         pa = (int)value;
-                        n = (int)(this.targetobjectangle + this.span - this.offsetused);
-                        x = (int)(this.targetobjectangle - this.span - this.offsetused);
-                        pa = IntoTurnFrom(pa, x);
-                        if (pa <= n && pa >= x)
+                        max = (int)(this.targetobjectangle + this.span - this.offsetused);
+                        min = (int)(this.targetobjectangle - this.span - this.offsetused);
+                        pa = IntoTurnFrom(pa, min);
+                        if (pa <= max && pa >= min)
                         {
                             if (!this.allowinbetweenevents)
                             {
-                                if (pa == n || pa == x)
+                                if (pa == max || pa == min)
                                 {
                                     this.TargetEvent3(offsetsearchpointerangle, "O");
                                 }
