@@ -55,7 +55,7 @@ namespace HMC6343FezSpider
         //  Send acknowledgements based on query (if string or binary):
         bool sendstringraw = false;
         bool sendstringrounded = false;
-        bool sendbstringinary = false;
+        bool sendstringbinary = false;
         bool DebugSavetofile = false;
 
         Timer dataTimer;
@@ -491,7 +491,7 @@ namespace HMC6343FezSpider
             {
                 sendstringraw = true;
                 sendstringrounded = false;
-                sendbstringinary = false;
+                sendstringbinary = false;
                 S_portPrintNewLine("Display Raw ");
             }
 
@@ -499,7 +499,7 @@ namespace HMC6343FezSpider
             {
                 sendstringraw = false;
                 sendstringrounded = true;
-                sendbstringinary = false;
+                sendstringbinary = false;
                 S_portPrintNewLine("Display Rounded ");
             }
 
@@ -507,7 +507,7 @@ namespace HMC6343FezSpider
             {
                 sendstringraw = false;
                 sendstringrounded = false;
-                sendbstringinary = true;
+                sendstringbinary = true;
                 S_portPrintNewLine("Display Binary ");
             }
         }
@@ -619,7 +619,7 @@ namespace HMC6343FezSpider
             {
                 S_portSendString("\a" + realHeading.ToString() + "\a" + realPitch.ToString() + "\a" + realRoll.ToString() + "~");
             }
-            else if (sendbstringinary)
+            else if (sendstringbinary)
             {
                 // Same binary form as the other readings: each value cast to short, through toBinaryString8.
                 S_portSendString("\a" + toBinaryString8((short)realHeading) + "\a" + toBinaryString8((short)realPitch) + "\a" + toBinaryString8((short)realRoll) + "~");
@@ -650,7 +650,7 @@ namespace HMC6343FezSpider
                 S_portSendString("\a" + "Accel: X " + AX.ToString() + "\a" + "Y " + AY.ToString() + "\a" + "Z " + AZ.ToString() + "~");
 
             }
-            else if (sendbstringinary)
+            else if (sendstringbinary)
             {
                 // Cast from float to short to binary is  no good.  6352.pdf says just
                 // take the binary data as read.  If wrong, bad data.   06/07/12
@@ -681,7 +681,7 @@ namespace HMC6343FezSpider
                 S_portSendString("\a" + "Mag: X " + MX.ToString() + "\a" + "Y " + MY.ToString() + "\a" + "Z " + MZ.ToString() + "~");
 
             }
-            else if (sendbstringinary)
+            else if (sendstringbinary)
             {
                 // Cast from float to short to binary is  no good.  6352.pdf says just
                 // take the binary data as read.  If wrong, bad data.   06/07/12
@@ -712,7 +712,7 @@ namespace HMC6343FezSpider
                 S_portSendString("\a" + "Pitch " + PITCH.ToString() + "\a" + "Roll " + ROLL.ToString() + "\a" + "Temp " + TEMP.ToString() + "~");
 
             }
-            else if (sendbstringinary)
+            else if (sendstringbinary)
             {
                 // Cast from float to short to binary is  no good.  6352.pdf says just
                 // take the binary data as read.  If wrong, bad data.   06/07/12
@@ -724,13 +724,13 @@ namespace HMC6343FezSpider
         void ReadOPMode1()
         {
             // c17 command - get value from EEPROM address for Op Mode 1 = 4.
-            byte _Level = 0x00;
-            byte _UpRightSideways = 0x01;
-            byte _UpRightFlatFront = 0x02;
+            byte _OPMode = 0x00;
+            byte _Level = 0x01;
+            byte _UpRightSideways = 0x02;
             // Level (x=forward, z=up) is 1
             // Sideways (x=forward, y=up) is 2
             // Flat Front (z=forward, x=up) is 4
-            byte _Standby = 0x04;
+            byte _UpRightFlatFront = 0x04;
             byte _newOP = (byte)0x00;
 
             compass.Execute(op1Trans, 100);
@@ -743,23 +743,23 @@ namespace HMC6343FezSpider
             // Each mask is tested on its own. More than one orientation line can be printed if
             // more than one of bits 0x01, 0x02 and 0x04 is set, and none is printed if all three
             // are clear.
-            _Level = inBuffer[0];
-            _newOP = (byte)(_Level & _UpRightSideways);
-            if (_newOP == 0x01)
+            _OPMode = inBuffer[0];
+            _newOP = (byte)(_OPMode & _Level);
+            if (_newOP == _Level)
             {
                 S_portPrintNewLine("Orientation Level (X=forward, +Z=up) (0x72)");
             }
 
-            _newOP = (byte)(_Level & _UpRightFlatFront);
+            _newOP = (byte)(_OPMode & _UpRightSideways);
 
-            if (_newOP == 0x02)
+            if (_newOP == _UpRightSideways)
             {
                 S_portPrintNewLine("Orientation Upright Sideways (X=forward, Y=up) (0x73)");
             }
 
-            _newOP = (byte)(_Level & _Standby);
+            _newOP = (byte)(_OPMode & _UpRightFlatFront);
 
-            if (_newOP == 0x04)
+            if (_newOP == _UpRightFlatFront)
             {
                 S_portPrintNewLine("Orientation Upright Flat Front (Z=forward, -X=up) (0x74)");
             }
@@ -776,7 +776,7 @@ namespace HMC6343FezSpider
             byte[] upperAddress = new byte[] { 0xE1, 0x05 };
             byte[] inBuffer2 = new byte[2];
 
-            int _Mag;
+            int _OPMOD_REG2;
 
             //  http://www.tinyclr.com/forum/topic/1192?page=2
 
@@ -792,8 +792,8 @@ namespace HMC6343FezSpider
                 compass.Execute(writeEEPromTrans, 100);
                 Thread.Sleep(2);
                 compass.Execute(readEEPromTrans, 100);
-                _Mag = inBuffer2[0];
-                S_portPrintNewLine("OPMOD_REG2: " + _Mag.ToString() + " " + toBinaryString8((short)_Mag));
+                _OPMOD_REG2 = inBuffer2[0];
+                S_portPrintNewLine("OPMOD_REG2: " + _OPMOD_REG2.ToString() + " " + toBinaryString8((short)_OPMOD_REG2));
 
 
                 upperAddress = new byte[] { 0xE1, 0x04 };  //225. 4  - 2 command bytes + Address start 0x00 -  6352.pdf Pg 44
@@ -808,7 +808,7 @@ namespace HMC6343FezSpider
 
 
                 //  MSB and LSB look good.
-                    int _OPMOD = _Mag <<8 | _OPMOD_REG1;
+                    int _OPMOD = _OPMOD_REG2 <<8 | _OPMOD_REG1;
                     S_portPrintNewLine("OPMODE (OP2 << 8) | (OP1) : " + _OPMOD.ToString() + " " + toBinaryString8((short)_OPMOD));
             }
         }
@@ -1006,7 +1006,7 @@ namespace HMC6343FezSpider
             readEEPromTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateReadTransaction(inBuffer2) };
 
             upperAddress[0] = 0xE1;
-            string HexDEV_MSB = string.Empty;
+            string HexSN_MSB = string.Empty;
 
             upperAddress[1] = 0x07;
             writeEEPromTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(upperAddress) };
@@ -1015,9 +1015,9 @@ namespace HMC6343FezSpider
             compass.Execute(readEEPromTrans, 100);
 
             //  Convert to hex
-            HexDEV_MSB = ToHex(inBuffer2[0]);
+            HexSN_MSB = ToHex(inBuffer2[0]);
 
-            S_portPrintNewLine("Serial Number MSB: " + inBuffer2[0].ToString() + "   0x" + HexDEV_MSB + " " + toBinaryString8(inBuffer2[0]));
+            S_portPrintNewLine("Serial Number MSB: " + inBuffer2[0].ToString() + "   0x" + HexSN_MSB + " " + toBinaryString8(inBuffer2[0]));
         }
 
         void SN_LSB()
@@ -1028,7 +1028,7 @@ namespace HMC6343FezSpider
             readEEPromTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateReadTransaction(inBuffer2) };
 
             upperAddress[0] = 0xE1;
-            string HexDEV_LSB = string.Empty;
+            string HexSN_LSB = string.Empty;
 
             upperAddress[1] = 0x06;
             writeEEPromTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(upperAddress) };
@@ -1037,9 +1037,9 @@ namespace HMC6343FezSpider
             compass.Execute(readEEPromTrans, 100);
 
             // Convert to hex
-            HexDEV_LSB = ToHex(inBuffer2[0]);
+            HexSN_LSB = ToHex(inBuffer2[0]);
 
-            S_portPrintNewLine("Serial Number LSB: " + inBuffer2[0].ToString() + "   0x" + HexDEV_LSB + " " + toBinaryString8(inBuffer2[0]));
+            S_portPrintNewLine("Serial Number LSB: " + inBuffer2[0].ToString() + "   0x" + HexSN_LSB + " " + toBinaryString8(inBuffer2[0]));
         }
 
         void DEV_MSB()
@@ -1636,7 +1636,7 @@ namespace HMC6343FezSpider
             int _commandLength = command.Length;
 
             //  Get command
-            char[] kk = { '!', '\a' };
+            char[] bothDelimiters = { '!', '\a' };
             _command = command.Substring(0, 1);
             if (_command == "\a")
             {
@@ -1647,7 +1647,7 @@ namespace HMC6343FezSpider
                 // trimmed before it is used as the command key.
                 if (references[1].Length == 4)
                 {
-                    references = command.Split(kk);
+                    references = command.Split(bothDelimiters);
                     _command = references[1].TrimEnd();
 
                     _register = String.Empty;
@@ -1655,7 +1655,7 @@ namespace HMC6343FezSpider
                 }
                 else if (references[1].Length == 3)
                 {
-                    references = command.Split(kk);
+                    references = command.Split(bothDelimiters);
 
                     // Exactly five pieces means a command with two register values (MSB and LSB),
                     // as used by c04 and c25. These go to DoSwitchRegister first. DoSwitch is
