@@ -192,7 +192,7 @@ namespace HMC6343FezSpider
             btn_DataRead.ButtonPressed += new Button.ButtonEventHandler(button_ButtonPressedON);
             btn_DataRead.ButtonReleased += new Button.ButtonEventHandler(button_ButtonReleased);
             //************** Initializing i2c port ******************
-            compass = new I2CDevice(new I2CDevice.Configuration(HMC6343_ADDRESS, 100));
+            compass = new I2CDevice(new I2CDevice.Configuration(HMC6343_ADDRESS, CLOCK_FREQ));
 
             // A single six-byte read transaction into inBuffer is shared by every data command.
             // Each of those commands needs its write transaction executed first.
@@ -209,8 +209,8 @@ namespace HMC6343FezSpider
             exitCalTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(exitCalCommand) };
 
             levelTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(levelCommand) };
-            uprightsidewaysTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(uprightsidewaysCommand) }; ;
-            uprightflatfrontTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(uprightflatfrontCommand) }; ;
+            uprightsidewaysTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(uprightsidewaysCommand) };
+            uprightflatfrontTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(uprightflatfrontCommand) };
             runTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(runCommand) };
             standbyTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(standbyCommand) };
             resetTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(resetCommand) };
@@ -731,7 +731,7 @@ namespace HMC6343FezSpider
             // Sideways (x=forward, y=up) is 2
             // Flat Front (z=forward, x=up) is 4
             byte _UpRightFlatFront = 0x04;
-            byte _newOP = (byte)0x00;
+            byte _newOP = 0x00;
 
             compass.Execute(op1Trans, 100);
             Thread.Sleep(2);
@@ -1406,8 +1406,8 @@ namespace HMC6343FezSpider
             byte[] headingFilter = new byte[3];
             string[] referenceMSBandLSB;
             referenceMSBandLSB = message.Split(delimiterChar0);
-            byte _hFTen = (byte)Convert.ToByte(referenceMSBandLSB[0]);
-            byte _hFOne = (byte)0x00;
+            byte _hFTen = Convert.ToByte(referenceMSBandLSB[0]);
+            byte _hFOne = 0x00;
 
             headingFilter[0] = 0xF1;
             headingFilter[1] = 0x15;
@@ -1450,14 +1450,14 @@ namespace HMC6343FezSpider
 
             string[] declinationMSBandLSB;
             declinationMSBandLSB = message.Split(delimiterChar0);
-            byte _decMSB = (byte)Convert.ToByte(declinationMSBandLSB[0]);
-            byte _decLSB = (byte)Convert.ToByte(declinationMSBandLSB[1]);
+            byte _decMSB = Convert.ToByte(declinationMSBandLSB[0]);
+            byte _decLSB = Convert.ToByte(declinationMSBandLSB[1]);
 
 
 
             declination[0] = 0xF1;
             declination[1] = 0x0D;
-            declination[2] = _decMSB; ;
+            declination[2] = _decMSB;
             writeEEPromTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(declination) };
             compass.Execute(writeEEPromTrans, 100);
             Thread.Sleep(2);
@@ -1485,14 +1485,14 @@ namespace HMC6343FezSpider
 
             string[] deviationMSBandLSB;
             deviationMSBandLSB = message.Split(delimiterChar0);
-            byte _devMSB = (byte)Convert.ToByte(deviationMSBandLSB[0]);
-            byte _devLSB = (byte)Convert.ToByte(deviationMSBandLSB[1]);
+            byte _devMSB = Convert.ToByte(deviationMSBandLSB[0]);
+            byte _devLSB = Convert.ToByte(deviationMSBandLSB[1]);
 
 
 
             Deviation[0] = 0xF1;
             Deviation[1] = 0x0B;
-            Deviation[2] = _devMSB; ;
+            Deviation[2] = _devMSB;
             writeEEPromTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(Deviation) };
             compass.Execute(writeEEPromTrans, 100);
             Thread.Sleep(2);
@@ -1522,40 +1522,40 @@ namespace HMC6343FezSpider
             
                 clearOffsets[0] = 0xF1;
                 clearOffsets[1] = 0x0F;
-                clearOffsets[2] = 0x00; ;
+                clearOffsets[2] = 0x00;
                 writeEEPromTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(clearOffsets) };
                 compass.Execute(writeEEPromTrans, 100);
                 Thread.Sleep(2);
 
                 clearOffsets[0] = 0xF1;
                 clearOffsets[1] = 0x0E;
-                clearOffsets[2] = 0x00; ;
+                clearOffsets[2] = 0x00;
                 compass.Execute(writeEEPromTrans, 100);
                 Thread.Sleep(10);
 
                 clearOffsets[0] = 0xF1;
                 clearOffsets[1] = 0x13;
-                clearOffsets[2] = 0x00; ;
+                clearOffsets[2] = 0x00;
                 writeEEPromTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(clearOffsets) };
                 compass.Execute(writeEEPromTrans, 100);
                 Thread.Sleep(2);
 
                 clearOffsets[0] = 0xF1;
                 clearOffsets[1] = 0x10;
-                clearOffsets[2] = 0x00; ;
+                clearOffsets[2] = 0x00;
                 compass.Execute(writeEEPromTrans, 100);
                 Thread.Sleep(10);
 
                 clearOffsets[0] = 0xF1;
                 clearOffsets[1] = 0x11;
-                clearOffsets[2] = 0x00; ;
+                clearOffsets[2] = 0x00;
                 writeEEPromTrans = new I2CDevice.I2CTransaction[] { I2CDevice.CreateWriteTransaction(clearOffsets) };
                 compass.Execute(writeEEPromTrans, 100);
                 Thread.Sleep(2);
 
                 clearOffsets[0] = 0xF1;
                 clearOffsets[1] = 0x12;
-                clearOffsets[2] = 0x00; ;
+                clearOffsets[2] = 0x00;
                 compass.Execute(writeEEPromTrans, 100);
 
             
@@ -1633,7 +1633,6 @@ namespace HMC6343FezSpider
         {
             string _command = string.Empty;
             string _register = string.Empty;
-            int _commandLength = command.Length;
 
             //  Get command
             char[] bothDelimiters = { '!', '\a' };
@@ -1662,9 +1661,9 @@ namespace HMC6343FezSpider
                     // still called afterwards with the first value as its message.
                     if (references.Length == 5)
                     {
-                        DoSwitchRegister(((object)references[1]).ToString(), ((object)references[2]).ToString(), ((object)references[3]).ToString());
+                        DoSwitchRegister(references[1], references[2], references[3]);
                     }
-                    DoSwitch(((object)references[1]).ToString(), ((object)references[2]).ToString());
+                    DoSwitch(references[1], references[2]);
                    
                 }
             }
