@@ -122,7 +122,7 @@ namespace HMC6343FezSpider
         static I2CDevice.I2CTransaction[] accelTrans;
         static I2CDevice.I2CTransaction[] magTrans;
         static I2CDevice.I2CTransaction[] tiltTrans;
-        static I2CDevice.I2CTransaction[] op1Trans;   //not good for EEProm read - reads only two bytesc1a
+        static I2CDevice.I2CTransaction[] op1Trans;   //not good for EEProm read - reads only two bytes
         static I2CDevice.I2CTransaction[] enterCalTrans;
         static I2CDevice.I2CTransaction[] exitCalTrans;
 
@@ -141,8 +141,8 @@ namespace HMC6343FezSpider
         /// '\a' both opens a command and separates its fields. '!' is the alternative field
         /// separator.
         /// </summary>
-        private char[] delimiterChar0 = { '\a' };   //  Special command caseDoSwitchRegister
-        private char[] delimiter1 = { '\a' };       //  general receiptard command processing.
+        private char[] delimiterChar0 = { '\a' };   //  Special command case: DoSwitchRegister
+        private char[] delimiter1 = { '\a' };       //  general received command processing.
         private char[] delimiter2 = { '!' };        //  for register read.
 
         //  GTM.GHIElectronics.XBee twig should be plugged into sockent 11 (physically above LED_DataRead)
